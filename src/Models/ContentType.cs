@@ -1,0 +1,12 @@
+namespace StreamApiTestClient.Models
+{
+    public enum ContentType
+    {
+        PlainText,
+
+        Html,
+
+        Xliff
+
+    }
+}

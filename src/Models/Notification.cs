@@ -1,0 +1,7 @@
+namespace StreamApiTestClient.Models
+{
+    public class Notification
+    {
+        public string NotificationUri { get; set;}
+    }
+}

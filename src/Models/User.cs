@@ -1,0 +1,7 @@
+namespace StreamApiTestClient.Models
+{
+    public class User
+    {   
+        public string UserName { get; set;}
+    }
+}
