@@ -20,8 +20,15 @@ namespace StreamApiTestClient
         {
             var settings = Settings.Default;
             var oAuthWrapper = new OAuthWrapper(settings.ConsumerKey, settings.ConsumerSecret, settings.BaseUri);
-            var apiClient = new ApiClient(settings.BaseUri, null, oAuthWrapper, new WindowsFormsSynchronizationContext());
-            return new AuthForm(oAuthWrapper, apiClient);
+            return new AuthForm(oAuthWrapper, CreateApiClient(oAuthWrapper, null));
+        }
+
+        /// <summary>
+        /// An API client for the settings' service that logs to the given box, or nowhere when it is null.
+        /// </summary>
+        public static ApiClient CreateApiClient(OAuthWrapper oAuthWrapper, RichTextBox log)
+        {
+            return new ApiClient(Settings.Default.BaseUri, log, oAuthWrapper, new WindowsFormsSynchronizationContext());
         }
     }
 }
