@@ -13,6 +13,7 @@ namespace StreamApiTestClient.Models
 
         public string SourceLanguage { get; set;}
 
+        [JsonProperty]
         public List<string> TargetLanguages { get; private set;}
 
         [ JsonConverter( typeof(StringEnumConverter) ) ]

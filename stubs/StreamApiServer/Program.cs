@@ -3,6 +3,7 @@
 // answering from what was sent, with the client's own models.
 // Start: dotnet run --project stubs/StreamApiServer --urls http://localhost:5080
 using System.Net;
+using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using StreamApiTestClient.Models;
@@ -11,6 +12,15 @@ var app = WebApplication.CreateBuilder(args).Build();
 var gate = new SemaphoreSlim(1);
 var requestTokens = new Dictionary<string, string>(); // request token -> the user who granted it, null until then
 var accessTokens = new Dictionary<string, string>(); // access token -> user
+var languages = new[] { ("English", "en"), ("German", "de"), ("French", "fr"), ("Spanish", "es"), ("Finnish", "fi") }
+    .Select(l => new Language { Name = l.Item1, Code = l.Item2 }).ToList();
+var carts = new Dictionary<int, Cart>();
+var items = new Dictionary<int, Dictionary<int, Item>>(); // cart id -> item id -> item
+var nextId = 1;
+var files = new Dictionary<ContentType, (string Extension, string MediaType)>
+{
+    [ContentType.PlainText] = (".txt", "text/plain"), [ContentType.Html] = (".html", "text/html"), [ContentType.Xliff] = (".xlf", "application/xliff+xml"),
+};
 
 string NewToken() => Guid.NewGuid().ToString("N");
 IResult TokenAnswer(string token) =>
@@ -73,7 +83,83 @@ app.MapGet("/oauth/tokengrant", (string oauth_token, string userName) =>
 var api = app.MapGroup("/api/uhti");
 api.MapGet("/currentUser", (HttpContext context) => Json(new User { UserName = (string)context.Items["user"] }));
 
+api.MapGet("/languages", () => Json(languages));
+api.MapGet("/clienttargetlanguages/{code}", (string code) => languages.Any(l => l.Code == code)
+    ? Json(languages.Where(l => l.Code != code)) : Results.NotFound());
+
+api.MapPost("/carts", async (HttpContext context) =>
+{
+    var setup = await Body<CartSetup>(context.Request);
+    if (string.IsNullOrWhiteSpace(setup.Name) || !languages.Any(l => l.Code == setup.SourceLanguage))
+        return Results.Text("A cart needs a Name and a known SourceLanguage", statusCode: 400);
+    var id = nextId++;
+    var uri = "/uhti/carts/" + id;
+    carts[id] = new Cart
+    {
+        Uri = uri, Name = setup.Name, IdiomaNumber = id.ToString("D6"), SourceLanguage = setup.SourceLanguage, State = ProjectStatus.Setup,
+        ItemsUri = uri + "/items", EstimationCommandUri = uri + "/estimation", OrderCommandUri = uri + "/order",
+        ProofreadingCommandUri = uri + "/proofreading", CloseCommandUri = uri + "/close", CancelledLanguages = new(),
+        LanguagesWithFinishedTranslation = new(), LanguagesWithFinishedProofreading = new(), LanguagesWithStartedProofreading = new(),
+    };
+    items[id] = new();
+    context.Response.Headers.Location = uri;
+    return Json(Refresh(id), 201);
+});
+api.MapGet("/carts", () => Json(carts.Keys.Select(Refresh)));
+api.MapGet("/carts/{id:int}", (int id) => carts.ContainsKey(id) ? Json(Refresh(id)) : Results.NotFound());
+api.MapDelete("/carts/{id:int}", (int id) => carts.Remove(id) && items.Remove(id) ? Results.NoContent() : Results.NotFound());
+
+api.MapPost("/carts/{id:int}/items", async (int id, HttpContext context) =>
+{
+    if (!carts.ContainsKey(id)) return Results.NotFound();
+    var setup = await Body<ItemSetup>(context.Request);
+    var itemId = nextId++;
+    var item = new Item
+    {
+        Uri = $"/uhti/carts/{id}/items/{itemId}", Name = setup.Name, ContentType = setup.ContentType, SourceContent = setup.SourceContent,
+        CustomId = setup.CustomId, OriginalReferenceUrl = setup.OriginalReferenceUrl, ForProofreading = setup.ForProofreading.ToString(),
+        TargetLanguages = setup.TargetLanguages ?? new(), TargetContents = new(), WordCount = Words(setup.SourceContent),
+    };
+    items[id][itemId] = item;
+    context.Response.Headers.Location = item.Uri;
+    return Json(item, 201);
+});
+api.MapGet("/carts/{id:int}/items", (int id) => items.TryGetValue(id, out var found) ? Json(found.Values.Select(i => i.Uri)) : Results.NotFound());
+api.MapGet("/carts/{id:int}/items/{itemId:int}", (int id, int itemId, HttpRequest request) =>
+{
+    if (!items.TryGetValue(id, out var found) || !found.TryGetValue(itemId, out var item)) return Results.NotFound();
+    if (request.Headers.Accept.ToString().Contains("application/json")) return Json(item);
+    var file = files[item.ContentType];
+    return Results.File(Encoding.UTF8.GetBytes(item.SourceContent ?? ""), file.MediaType, item.Name + file.Extension);
+});
+api.MapPut("/carts/{id:int}/items/{itemId:int}", async (int id, int itemId, HttpRequest request) =>
+{
+    if (!items.TryGetValue(id, out var found) || !found.TryGetValue(itemId, out var item)) return Results.NotFound();
+    var changed = await Body<Item>(request);
+    item.Name = changed.Name;
+    item.SourceContent = changed.SourceContent;
+    item.OriginalReferenceUrl = changed.OriginalReferenceUrl;
+    item.ForProofreading = changed.ForProofreading;
+    item.WordCount = Words(item.SourceContent);
+    return Json(item);
+});
+api.MapDelete("/carts/{id:int}/items/{itemId:int}", (int id, int itemId) =>
+    items.TryGetValue(id, out var found) && found.Remove(itemId) ? Results.NoContent() : Results.NotFound());
+
+// The cart's word count and target languages follow from its items.
+Cart Refresh(int id)
+{
+    var cart = carts[id];
+    cart.WordCount = items[id].Values.Sum(i => i.WordCount);
+    typeof(Cart).GetProperty(nameof(Cart.TargetLanguages)).SetValue(cart, items[id].Values.SelectMany(i => i.TargetLanguages).Distinct().ToList());
+    return cart;
+}
+
 app.Run();
+
+static long Words(string text) => (text ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length;
+
+static async Task<T> Body<T>(HttpRequest request) => JsonConvert.DeserializeObject<T>(await new StreamReader(request.Body).ReadToEndAsync());
 
 static string OAuthToken(HttpRequest request)
 {
