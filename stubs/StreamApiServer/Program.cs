@@ -2,6 +2,7 @@
 // In memory: a plain OAuth 1.0 provider (request token, grant page, access token) and the /api/uhti routes,
 // answering from what was sent, with the client's own models.
 // Start: dotnet run --project stubs/StreamApiServer --urls http://localhost:5080
+using System.Globalization;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -145,6 +146,59 @@ api.MapPut("/carts/{id:int}/items/{itemId:int}", async (int id, int itemId, Http
 });
 api.MapDelete("/carts/{id:int}/items/{itemId:int}", (int id, int itemId) =>
     items.TryGetValue(id, out var found) && found.Remove(itemId) ? Results.NoContent() : Results.NotFound());
+
+foreach (var command in new[] { "estimation", "order", "proofreading" })
+    api.MapGet("/carts/{id:int}/" + command, (int id) => carts.ContainsKey(id) ? Json(carts[id].State.ToString()) : Results.NotFound());
+api.MapPut("/carts/{id:int}/estimation", (int id) =>
+    Command(id, new[] { ProjectStatus.Setup, ProjectStatus.EstimationFinished }, ProjectStatus.EstimationFinished, Estimate));
+api.MapPost("/carts/{id:int}/order", (int id) => Command(id, new[] { ProjectStatus.EstimationFinished }, ProjectStatus.TranslationStarted));
+// The service's own test command: the order and its translation at once.
+api.MapPost("/carts/{id:int}/fakeorder", (int id) =>
+    Command(id, new[] { ProjectStatus.EstimationFinished, ProjectStatus.TranslationStarted }, ProjectStatus.TranslationFinished, Translate));
+api.MapPost("/carts/{id:int}/proofreading", async (int id, HttpRequest request) =>
+{
+    var info = await Body<ProofreadingInfo>(request);
+    return Command(id, new[] { ProjectStatus.TranslationFinished }, ProjectStatus.ProofreadingStarted, (cart, _) =>
+        cart.LanguagesWithStartedProofreading = info.LanguagesToProofread?.Count > 0 ? info.LanguagesToProofread : cart.TargetLanguages.ToList());
+});
+api.MapPost("/carts/{id:int}/close", (int id) => Command(id, null, ProjectStatus.Closed));
+
+// Moves the cart to the state `to` when it stands in one of the states `from` (any where that is null).
+IResult Command(int id, ProjectStatus[] from, ProjectStatus to, Action<Cart, ICollection<Item>> work = null)
+{
+    if (!carts.ContainsKey(id)) return Results.NotFound();
+    var cart = Refresh(id);
+    if (from != null && !from.Contains(cart.State)) return Results.Text("The cart is in state " + cart.State, statusCode: 409);
+    work?.Invoke(cart, items[id].Values);
+    cart.State = to;
+    return Json(cart.State.ToString());
+}
+
+void Estimate(Cart cart, ICollection<Item> cartItems)
+{
+    const decimal unitPrice = 0.12m;
+    long Words(string language) => cartItems.Where(i => i.TargetLanguages.Contains(language)).Sum(i => i.WordCount);
+    Price Euros(decimal value) => new Price { Value = value.ToString("0.00", CultureInfo.InvariantCulture), Currency = "EUR" };
+    cart.PriceInfo = new PriceInfo
+    {
+        LanguagePrices = cart.TargetLanguages.Select(language => new PriceItem
+        {
+            Service = $"Translation {cart.SourceLanguage}-{language}", Volume = Words(language).ToString(), VolumeUnit = "Words",
+            UnitPrice = new UnitPrice { Value = unitPrice.ToString(CultureInfo.InvariantCulture), Currency = "EUR", VolumeUnit = "Words" },
+            Price = Euros(Words(language) * unitPrice),
+        }).Select(price => new LanguagePrice { PriceItems = new() { price }, TotalPrice = price.Price }).ToList(),
+        TotalPrice = Euros(cart.TargetLanguages.Sum(Words) * unitPrice),
+    };
+}
+
+// The stand-in has no translators: each translation is the source content marked with its language.
+void Translate(Cart cart, ICollection<Item> cartItems)
+{
+    foreach (var item in cartItems)
+        item.TargetContents = item.TargetLanguages
+            .Select(language => new ItemTargetContent { TargetLanguage = language, TranslatedContent = $"[{language}] {item.SourceContent}" }).ToList();
+    cart.LanguagesWithFinishedTranslation = cart.TargetLanguages.ToList();
+}
 
 // The cart's word count and target languages follow from its items.
 Cart Refresh(int id)
