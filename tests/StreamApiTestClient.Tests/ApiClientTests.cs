@@ -18,7 +18,7 @@ namespace StreamApiTestClient.Tests
         internal static ApiClient Authorized(RichTextBox log = null)
         {
             var oAuthWrapper = new OAuthWrapper(Settings.Default.ConsumerKey, Settings.Default.ConsumerSecret, Settings.Default.BaseUri);
-            AuthFormTests.Grant("Hit this url: " + oAuthWrapper.BeginAuth(), "carol");
+            AuthFormTests.Grant(oAuthWrapper.BeginAuth(), "carol");
             oAuthWrapper.CompleteAuth("");
             return Program.CreateApiClient(oAuthWrapper, log);
         }

@@ -15,10 +15,9 @@ namespace StreamApiTestClient.Tests
             return form.Controls[box].Text;
         }
 
-        /// <summary>What the user does in the browser: opens the shown URL and grants access as userName.</summary>
-        internal static void Grant(string startAuthText, string userName)
+        /// <summary>What the user does in the browser: opens the grant URL and grants access as userName.</summary>
+        internal static void Grant(string url, string userName)
         {
-            var url = Regex.Match(startAuthText, @"^Hit this url: (\S+)").Groups[1].Value;
             using (var client = new HttpClient())
                 client.GetStringAsync(url + "&userName=" + userName).Wait();
         }
@@ -41,7 +40,7 @@ namespace StreamApiTestClient.Tests
             using (var form = Program.CreateAuthForm())
             {
                 form.Show();
-                Grant(Press(form, "StartAuthBt", "textBox1"), "alice");
+                Grant(Regex.Match(Press(form, "StartAuthBt", "textBox1"), @"^Hit this url: (\S+)").Groups[1].Value, "alice");
                 var token = Regex.Match(Press(form, "CompleteAuthBt", "textBox1"), "^AccessToken granted token: (\\w+)$").Groups[1].Value;
                 Assert.NotEmpty(token);
                 Settings.Default.Reload();
