@@ -18,9 +18,17 @@ namespace StreamApiTestClient
         /// </summary>
         public static AuthForm CreateAuthForm()
         {
-            var settings = Settings.Default;
-            var oAuthWrapper = new OAuthWrapper(settings.ConsumerKey, settings.ConsumerSecret, settings.BaseUri);
+            var oAuthWrapper = CreateOAuthWrapper();
             return new AuthForm(oAuthWrapper, CreateApiClient(oAuthWrapper, null));
+        }
+
+        /// <summary>
+        /// An OAuth wrapper for the settings' service and consumer.
+        /// </summary>
+        public static OAuthWrapper CreateOAuthWrapper()
+        {
+            var settings = Settings.Default;
+            return new OAuthWrapper(settings.ConsumerKey, settings.ConsumerSecret, settings.BaseUri);
         }
 
         /// <summary>

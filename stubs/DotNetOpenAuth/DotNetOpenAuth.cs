@@ -98,6 +98,13 @@ namespace DotNetOpenAuth.OAuth
             return Uri.EscapeDataString(value);
         }
 
+        /// <summary>The name and value pairs of form-encoded text (a query or an answer's body).</summary>
+        internal static Dictionary<string, string> ParseForm(string text)
+        {
+            return text.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(new[] { '=' }, 2))
+                .ToDictionary(p => Uri.UnescapeDataString(p[0].Replace('+', ' ')), p => p.Length > 1 ? Uri.UnescapeDataString(p[1].Replace('+', ' ')) : "");
+        }
+
         /// <summary>Signs the request with the token's secret and puts the OAuth Authorization header on it.</summary>
         protected void Authorize(HttpRequestMessage request, string token, IDictionary<string, string> extraOAuthParameters, IDictionary<string, string> formParameters)
         {
@@ -113,10 +120,7 @@ namespace DotNetOpenAuth.OAuth
             foreach (var p in extraOAuthParameters ?? new Dictionary<string, string>()) oauth[p.Key] = p.Value;
 
             var uri = request.RequestUri;
-            var query = uri.Query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(p => p.Split(new[] { '=' }, 2))
-                .Select(p => new KeyValuePair<string, string>(Uri.UnescapeDataString(p[0].Replace('+', ' ')), p.Length > 1 ? Uri.UnescapeDataString(p[1].Replace('+', ' ')) : ""));
-            var normalized = oauth.Concat(query).Concat(formParameters ?? new Dictionary<string, string>())
+            var normalized = oauth.Concat(ParseForm(uri.Query.TrimStart('?'))).Concat(formParameters ?? new Dictionary<string, string>())
                 .Select(p => Escape(p.Key) + "=" + Escape(p.Value)).OrderBy(p => p, StringComparer.Ordinal);
             var signatureBase = request.Method.Method.ToUpperInvariant() + "&" + Escape(uri.GetLeftPart(UriPartial.Path)) + "&" + Escape(string.Join("&", normalized));
             oauth["oauth_signature"] = ServiceProvider.TamperProtectionElements[0].GetSignature(
@@ -182,8 +186,7 @@ namespace DotNetOpenAuth.OAuth
                 if (!response.IsSuccessStatusCode)
                     throw new InvalidOperationException(string.Format("{0} {1}: {2}", (int)response.StatusCode, response.StatusCode, text));
 
-                return text.Split('&').Select(p => p.Split(new[] { '=' }, 2))
-                    .ToDictionary(p => Uri.UnescapeDataString(p[0]), p => p.Length > 1 ? Uri.UnescapeDataString(p[1]) : "");
+                return ParseForm(text);
             }
         }
     }

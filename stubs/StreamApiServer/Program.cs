@@ -177,17 +177,18 @@ IResult Command(int id, ProjectStatus[] from, ProjectStatus to, Action<Cart, ICo
 void Estimate(Cart cart, ICollection<Item> cartItems)
 {
     const decimal unitPrice = 0.12m;
-    long Words(string language) => cartItems.Where(i => i.TargetLanguages.Contains(language)).Sum(i => i.WordCount);
+    long WordsInto(string language) => cartItems.Where(i => i.TargetLanguages.Contains(language)).Sum(i => i.WordCount);
     Price Euros(decimal value) => new Price { Value = value.ToString("0.00", CultureInfo.InvariantCulture), Currency = "EUR" };
+    var volumes = cart.TargetLanguages.Select(language => (Language: language, Words: WordsInto(language))).ToList();
     cart.PriceInfo = new PriceInfo
     {
-        LanguagePrices = cart.TargetLanguages.Select(language => new PriceItem
+        LanguagePrices = volumes.Select(volume => new PriceItem
         {
-            Service = $"Translation {cart.SourceLanguage}-{language}", Volume = Words(language).ToString(), VolumeUnit = "Words",
+            Service = $"Translation {cart.SourceLanguage}-{volume.Language}", Volume = volume.Words.ToString(), VolumeUnit = "Words",
             UnitPrice = new UnitPrice { Value = unitPrice.ToString(CultureInfo.InvariantCulture), Currency = "EUR", VolumeUnit = "Words" },
-            Price = Euros(Words(language) * unitPrice),
+            Price = Euros(volume.Words * unitPrice),
         }).Select(price => new LanguagePrice { PriceItems = new() { price }, TotalPrice = price.Price }).ToList(),
-        TotalPrice = Euros(cart.TargetLanguages.Sum(Words) * unitPrice),
+        TotalPrice = Euros(volumes.Sum(volume => volume.Words) * unitPrice),
     };
 }
 

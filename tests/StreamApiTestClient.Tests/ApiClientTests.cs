@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using StreamApiTestClient.Models;
-using StreamApiTestClient.OAuth;
 using StreamApiTestClient.Properties;
 using Xunit;
 
@@ -17,7 +16,7 @@ namespace StreamApiTestClient.Tests
         /// <summary>An ApiClient as Program builds it, authorized as the user "carol".</summary>
         internal static ApiClient Authorized(RichTextBox log = null)
         {
-            var oAuthWrapper = new OAuthWrapper(Settings.Default.ConsumerKey, Settings.Default.ConsumerSecret, Settings.Default.BaseUri);
+            var oAuthWrapper = Program.CreateOAuthWrapper();
             AuthFormTests.Grant(oAuthWrapper.BeginAuth(), "carol");
             oAuthWrapper.CompleteAuth("");
             return Program.CreateApiClient(oAuthWrapper, log);
