@@ -171,7 +171,7 @@ namespace StreamApiTestClient
 
         public Tuple<string, Stream> Download(string docUri)
         {
-            string uri = docUri.StartsWith("http:")? docUri:_baseUri + docUri;
+            string uri = docUri.StartsWith("http:") || docUri.StartsWith("https:")? docUri:_baseUri + docUri;
 
             HttpRequestMessage req =
                 new HttpRequestMessage(HttpMethod.Get, uri);
@@ -180,7 +180,7 @@ namespace StreamApiTestClient
             var response = HttpClient.SendAsync(req).Result;
 
 
-            var filename = response.Content.Headers.ContentDisposition.FileName;
+            var filename = response.Content.Headers.ContentDisposition?.FileName;
 
             var name = docUri.Split(new string[] {"/"}, StringSplitOptions.None).Last();
 

@@ -84,13 +84,17 @@ namespace StreamApiTestClient.Tests
         public void DownloadGivesTheFileNameAndContent()
         {
             var client = Authorized();
-            var item = client.GetAllItemsInCartUsingIdividualUris(NewCart(client, "hello world")).Single();
+            var cart = NewCart(client, "hello world");
+            var item = client.GetAllItemsInCartUsingIdividualUris(cart).Single();
             foreach (var uri in new[] { item.Uri, Settings.Default.BaseUri + "/api" + item.Uri })
             {
                 var file = client.Download(uri);
                 Assert.Equal("part0.txt", file.Item1);
                 Assert.Equal("hello world", new StreamReader(file.Item2).ReadToEnd());
             }
+            var page = client.Download(cart.Uri);
+            Assert.Null(page.Item1);
+            Assert.Contains(cart.Uri, new StreamReader(page.Item2).ReadToEnd());
         }
 
         [Fact]
