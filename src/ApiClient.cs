@@ -182,10 +182,6 @@ namespace StreamApiTestClient
 
             var filename = response.Content.Headers.ContentDisposition?.FileName;
 
-            var name = docUri.Split(new string[] {"/"}, StringSplitOptions.None).Last();
-
-            
-
             return new Tuple<string, Stream>(filename,response.Content.ReadAsStreamAsync().Result);
         }
 
@@ -198,23 +194,23 @@ namespace StreamApiTestClient
 
         public List<Language> GetAllLanguages()
         {
-            Language[] cart = Get<Language[]>("/uhti/languages");
+            Language[] languages = Get<Language[]>("/uhti/languages");
 
-            return cart.ToList();
+            return languages.ToList();
         }
 
         public List<Language> GetAllLanguagesForSourceAndClient(Language lang)
         {
-            Language[] cart = Get<Language[]>("/uhti/clienttargetlanguages/" + lang.Code);
+            Language[] languages = Get<Language[]>("/uhti/clienttargetlanguages/" + lang.Code);
 
-            return cart.ToList();
+            return languages.ToList();
         }
 
         public List<Language> GetAllLanguagesForSourceAndClient(string lang)
         {
-            Language[] cart = Get<Language[]>("/uhti/clienttargetlanguages/" + lang);
+            Language[] languages = Get<Language[]>("/uhti/clienttargetlanguages/" + lang);
 
-            return cart.ToList();
+            return languages.ToList();
         }
 
         public string PostCartSetup(CartSetup cartSetup)
@@ -231,16 +227,16 @@ namespace StreamApiTestClient
 
         public List<Cart> GetAllCarts()
         {
-            Cart[] cart = Get<Cart[]>("/uhti/carts");
+            Cart[] carts = Get<Cart[]>("/uhti/carts");
 
-            return cart.ToList();
+            return carts.ToList();
         }
 
         public async Task<List<Cart>> GetAllCartsAsync()
         {
-            Cart[] cart = await GetAsync<Cart[]>("/uhti/carts");
+            Cart[] carts = await GetAsync<Cart[]>("/uhti/carts");
 
-            return cart.ToList();
+            return carts.ToList();
         }
 
         public void FakeOrder(Cart cart)
